@@ -30,7 +30,7 @@ namespace UnboundedScreen.Script
         public IntPtr ScrcpyIntPtr;
         public static string ScrcpyExePath
         {
-            get { return Path.Combine(PathUtils.GetProjectRootPath(), @"Tool\scrcpy.exe"); }
+            get { return Path.Combine(MainWindow.GetProjectRootPath(), @"Tool\scrcpy.exe"); }
         }
         //scrcpy投屏界面控件
         public View.ScrcpyControl ScrcpyControlWindow;
@@ -120,6 +120,7 @@ namespace UnboundedScreen.Script
                     ScrcpyIntPtr = ScrcpyProcess.MainWindowHandle;
                     ScrcpyRect = Screen.GetWindowsRect(ScrcpyIntPtr);
                     UpdateWindowsRectPos();
+                    UpdateScreenOn();
                     //大致判断是否投屏成功，都是用AdbId控制使用
                     //打印日志
                     try
