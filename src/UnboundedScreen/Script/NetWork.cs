@@ -24,7 +24,6 @@ namespace UnboundedScreen.Script
         public string ADBID;
         public string ClientIP;
         public volatile bool IsConnect;
-        TcpListener Listener;
         TcpClient Client;
 
         //获取本机局域网IPv4地址
@@ -45,13 +44,13 @@ namespace UnboundedScreen.Script
         public void StartServer()
         {
             StrQRCode = SendNetMessage;
-            Listener = new TcpListener(IPAddress.Any, Port);
-            Listener.Start();
+            TcpListener listener = new TcpListener(IPAddress.Any, Port);
+            listener.Start();
             new Thread(() =>
             {
                 while (true)
                 {
-                    TcpClient client = Listener.AcceptTcpClient();
+                    TcpClient client = listener.AcceptTcpClient();
                     new Thread(() => Receive(client)) { IsBackground = true }.Start();
                 }
             }) { IsBackground = true }.Start();
