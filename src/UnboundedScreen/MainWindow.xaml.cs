@@ -81,7 +81,7 @@ namespace UnboundedScreen
         bool IsUsbScan;//是否开始扫描Usb
         bool IsNetADBScan;//是否开始扫描ADB
         bool IsUSBWaitRemove = false;
-        bool IsUSBFind = false;
+        bool IsUSBFind = false;//移除面板是否仍在等待拔出
         bool IsListenScrcpyExited = false;//监听窗口循环
         bool IsListenPhoneConnect = false;//监听是否连接
         bool IsListenAdbConnect = false;//监听adb是否连接
@@ -232,7 +232,8 @@ namespace UnboundedScreen
             {
                 // Tick 0 only counts. Tick 1 loads saved settings and only then hooks the change
                 // handlers, so filling the controls does not fire OnSettingChanged and save. From
-                // tick 2 the startup checks run.
+                // tick 2 the startup checks run; the tips show on tick 2 only, while CheckExe is
+                // tried again every tick.
                 if (LoadingTime < 2)
                 {
                     //页面添加一个初始化的东西，需要Setting已有配置
@@ -252,15 +253,16 @@ namespace UnboundedScreen
                 }
                 else
                 {
-                    if (Script.Loading.CheckPathCh())
+                    if (LoadingTime == 2 && Script.Loading.CheckPathCh())
                     {
                         ExitMessageTips(Application.Current.FindResource("ExitDialogChsText").ToString());
                     }
                     //检查更新预留
-                    if (Script.Loading.CheckUpdate())
+                    if (LoadingTime == 2 && Script.Loading.CheckUpdate())
                     {
                         MessageTips();
                     }
+                    LoadingTime++;
                     //检查需用应用程序是否存在
                     if (Script.Loading.CheckExe())
                     {
@@ -318,7 +320,7 @@ namespace UnboundedScreen
             if (IsUSBWaitRemove)
             {
                 // Same pattern: after 2 s AdbUsbScan sets the flag again while the device is still
-                // listed.
+                // listed and the removal panel still waits.
                 IsUSBWaitRemove = false;
                 Task T = Task.Delay(2000).ContinueWith(t => { AdbUsbScan(); });
                 return;
@@ -351,6 +353,7 @@ namespace UnboundedScreen
         public void OnClickBtUsbRemove(object sender, EventArgs e)
         {
             IsUSBWaitRemove = false;
+            IsUSBFind = false;
             this.AnimDownUp(this.UIUSBRemove, this.UIHomeButton);
         }
         public void OnClickBtUsbConnect(object sender, EventArgs e)
@@ -480,6 +483,7 @@ namespace UnboundedScreen
                     else
                     {
                         this.IsUSBWaitRemove = true;
+                        this.IsUSBFind = true;
                         this.AnimDownUp(this.UIUsbConnect, this.UIUSBRemove);
                     }
                     this.UIPhone.TextPhoneModel.Text = Net.PhoneModel;
@@ -500,7 +504,9 @@ namespace UnboundedScreen
                     Up.Begin();
                 });
             }
-            this.IsUsbScan = true;
+            // Only the first try starts the USB scan; ADBUSBConnect decides on its own retries.
+            if (!isusb)
+                this.IsUsbScan = true;
             return false;
         }
         /// <summary>
@@ -535,8 +541,8 @@ namespace UnboundedScreen
                     //通过id设备连接
                     if (AdbManager.AdbUsbConnect(ItemId))
                     {
-                        // Two network attempts follow the USB step. Each failed ADBNetConnect also
-                        // sets IsUsbScan.
+                        // Two network attempts follow the USB step; IsUsbScan is set again only after
+                        // both fail, so no second scan starts while this one still runs.
                         IpAdbId = Net.ClientIP + ":6544";
                         if (!ADBNetConnect(true))
                         {
@@ -569,13 +575,15 @@ namespace UnboundedScreen
                 }
                 else if (ItemId.Contains(Net.ADBID))
                 {
-                    IsUSBWaitRemove = true;
+                    // Checked on the UI thread, so a click on OK in the meantime is not undone.
+                    NormalGrid.Dispatcher.Invoke(() => IsUSBWaitRemove = IsUSBFind);
                     return;
                 }
             }
             NormalGrid.Dispatcher.Invoke(() =>
             {
-                this.AnimDownUp(this.UIUSBRemove, this.UIHomeButton);
+                if (IsUSBFind)
+                    this.AnimDownUp(this.UIUSBRemove, this.UIHomeButton);
             });
 
             return;

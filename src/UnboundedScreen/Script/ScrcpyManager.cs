@@ -152,6 +152,10 @@ namespace UnboundedScreen.Script
         });
             }
             catch { }
+            // The mirror never showed: the scrcpy started above is stopped, as nothing else holds
+            // it and a lookup may have replaced ScrcpyProcess.
+            ScrcpyProcess = ThisProcess.ThisProcess;
+            ScrcpyStop();
             return false;
         }
         //投屏界面主窗口(ScrcpyControlWindow)位置跟scrcpy投屏窗口的位置参数对应更新。
