@@ -267,7 +267,7 @@ namespace UnboundedScreen
                     if (Script.Loading.CheckExe())
                     {
                         IsLoading = false;
-                        NetWork.GetNet2();
+                        NetWork.GetLocalAddress();
                         // The server starts before the QR code is built from Net.StrQRCode.
                         Net.StartServer();
                         this.UIQRCode.QRCodeImg.Source = QRcode.createQRCode(Net.StrQRCode, 250, 250);

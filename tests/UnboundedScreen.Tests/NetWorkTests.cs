@@ -17,7 +17,7 @@ namespace UnboundedScreen.Tests
 
         public ServerFixture()
         {
-            NetWork.GetNet2();
+            NetWork.GetLocalAddress();
             Net.StartServer();
         }
     }

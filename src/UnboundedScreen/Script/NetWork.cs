@@ -27,7 +27,7 @@ namespace UnboundedScreen.Script
         TcpClient Client;
 
         //获取本机局域网IPv4地址
-        public static void GetNet2()
+        public static void GetLocalAddress()
         {
             IPAddress ip = NetworkInterface.GetAllNetworkInterfaces()
                 .Where(n => n.OperationalStatus == OperationalStatus.Up && n.NetworkInterfaceType != NetworkInterfaceType.Loopback)
