@@ -469,7 +469,7 @@ namespace UnboundedScreen
             Trace.WriteLine("ADBNetConnect执行了");
             if (AdbManager.AdbNetConnect(Net.ClientIP, 6544))
             {
-                Net.ClintSendMsg("AdbConnected");
+                Net.ClientSendMsg("AdbConnected");
                 IpAdbId = Net.ClientIP + ":6544";
                 //获取序列号
                 PhoneAdbSId = AdbManager.GetDeviceSerialId(IpAdbId);

@@ -64,7 +64,7 @@ namespace UnboundedScreen.Tests
                 Assert.Equal("a1b2c3", Net.ADBID);
                 Assert.Equal("127.0.0.1", Net.ClientIP);
 
-                Net.ClintSendMsg("AdbConnected");
+                Net.ClientSendMsg("AdbConnected");
                 StreamReader reader = new StreamReader(phone.GetStream(), Encoding.UTF8);
                 Assert.Equal("AdbConnected", reader.ReadLine());
             }

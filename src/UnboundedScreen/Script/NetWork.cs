@@ -85,7 +85,7 @@ namespace UnboundedScreen.Script
             }
         }
 
-        public void ClintSendMsg(string msg)
+        public void ClientSendMsg(string msg)
         {
             byte[] data = Encoding.UTF8.GetBytes(msg + "\n");
             Client.GetStream().Write(data, 0, data.Length);
