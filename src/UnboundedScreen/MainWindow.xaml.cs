@@ -521,22 +521,22 @@ namespace UnboundedScreen
             string[] adbDevices = AdbManager.GetDevices();
             foreach (string item in adbDevices)
             {
-                bool IsSingleDevice = false;
+                bool IsTargetDevice = false;
                 string ItemId = item.Split('|')[0];
                 if (adbDevices.Length == 1)
                 {
-                    IsSingleDevice = true;
+                    IsTargetDevice = true;
                 }
                 else if (Net.ADBID == "null" && AdbManager.GetDeviceModel(ItemId) == Net.PhoneModel)
                 {
-                    IsSingleDevice = true;
+                    IsTargetDevice = true;
                 }
                 else if (ItemId.Contains(Net.ADBID))
                 {
-                    IsSingleDevice = true;
+                    IsTargetDevice = true;
                 }
 
-                if (IsSingleDevice)
+                if (IsTargetDevice)
                 {
                     //通过id设备连接
                     if (AdbManager.AdbUsbConnect(ItemId))
