@@ -54,9 +54,8 @@ namespace UnboundedScreen
         /// </summary>
         public static string GetProjectRootPath()
         {
-            string result = "";
             string str = AppDomain.CurrentDomain.BaseDirectory;
-            result = str.Substring(0, str.LastIndexOf(@"\"));
+            string result = str.Substring(0, str.LastIndexOf(@"\"));
             result = result.Substring(0, result.LastIndexOf(@"\"));
             result = result.Substring(0, result.LastIndexOf(@"\"));
             return result;
@@ -288,7 +287,7 @@ namespace UnboundedScreen
                 IsListenPhoneConnect = true;
                 // Runs off the UI thread after 1 s, which is why ADBNetConnect marshals its UI
                 // work.
-                Task ADBCon = Task.Delay(1000).ContinueWith(t => ADBNetConnect(false));
+                Task.Delay(1000).ContinueWith(t => ADBNetConnect(false));
                 return;
             }
 
@@ -322,7 +321,7 @@ namespace UnboundedScreen
                 // Same pattern: after 2 s AdbUsbScan sets the flag again while the device is still
                 // listed and the removal panel still waits.
                 IsUSBWaitRemove = false;
-                Task T = Task.Delay(2000).ContinueWith(t => { AdbUsbScan(); });
+                Task.Delay(2000).ContinueWith(t => { AdbUsbScan(); });
                 return;
             }
 
