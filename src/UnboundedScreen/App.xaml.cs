@@ -10,7 +10,7 @@ using Microsoft.AppCenter.Crashes;
 namespace UnboundedScreen
 {
     /// <summary>
-    /// App.xaml 的互動邏循
+    /// App.xaml 的互動邏輯
     /// </summary>
     public partial class App : Application
     {
